@@ -397,11 +397,11 @@ namespace Erp.Adapters
                     // The form must be set before FormatGridColumns, which writes to oSearchForm.
                     setDefaultSearchForm(opts);
 
-                //Format grid after the search form has been set but before the grid is loaded
-				       FormatGridColumns(opts);
                     //Resulting DataSet
                     if (oSearchForm != null)
                     {
+                       //Format grid after the search form has been set but before the grid is loaded
+                       FormatGridColumns(opts);
                        // Both search datasets are emptied before the dialog opens so rows from an
                        // earlier search are not returned with this one. The single-record data and
                        // list datasets are not touched.
