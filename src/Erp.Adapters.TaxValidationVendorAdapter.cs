@@ -141,7 +141,7 @@ namespace Erp.Adapters
                 default:
                     // Unknown modes get a new empty DataSet each call, not null, so callers need
                     // no null check.
-                    return new System.Data.DataSet(); ;
+                    return new System.Data.DataSet();
             }
 		}
 		public override System.Data.DataSet GetCurrentDataSet(DataSetMode dsMode)
@@ -153,7 +153,7 @@ namespace Erp.Adapters
                 case DataSetMode.SingleDataSet:
 					return vendorData;
                 default:
-                    return new System.Data.DataSet(); ;
+                    return new System.Data.DataSet();
             }
 		}
 		/// <summary>
