@@ -227,9 +227,6 @@ namespace Erp.Adapters
         /// <returns></returns>
         protected override DataSet OnGetList(string whereClause, SearchOptions opts, out bool MorePages)
         {
-            // The server decides MorePages; this default is only needed because the out parameter
-            // must be assigned.
-            MorePages = false;
             // Pages come from the page size and absolute page in the options, so the engine drives
             // paging one page per call.
             return vendorBO.GetList(whereClause, opts.PageSize, opts.AbsolutePage,  out MorePages);
