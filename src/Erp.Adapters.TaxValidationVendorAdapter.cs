@@ -34,8 +34,6 @@ namespace Erp.Adapters
 				if(_vendorData == null)
 				{
 					_vendorData = new Erp.BO.VendorDataSet();
-					// The session comes from the sender, so the adapter must be built with an
-					// ILaunch sender before any dataset is touched.
 					Ice.Lib.ClassAttribute.ClassAttributeHandler.GetAttributes(_vendorData,"Vendor","Erp.BO",(Ice.Core.Session)((ILaunch)sender).Session);
 					setDSExtendedPropsForSecurity(_vendorData);
 				}
