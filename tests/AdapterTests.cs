@@ -28,7 +28,7 @@ public class AdapterTests
 		return ds.Tables["Vendor"].Rows.Cast<DataRow>().Select(row => (string)row["VendorID"]).ToArray();
 	}
 
-	// Connecting and datasets (issue: make the adapter build, connect and start)
+	// Connecting and datasets
 
 	[Fact]
 	public void SearchConnectsToTheVendorService()
